@@ -24,9 +24,9 @@ public class eyeController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // This checks for exactly zero, so each hit must remove one health. At 5, the eye takes
-        // five bullet hits.
-        if (health == 0)
+        // Several hits in one frame can take health below zero. At 5, the eye takes five bullet
+        // hits.
+        if (health <= 0)
         {
             Destroy(this.gameObject);
         }

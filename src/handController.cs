@@ -32,8 +32,8 @@ public class handController : MonoBehaviour
         rb2d.AddForce(transform.up * thrust / Vector2.Distance(this.gameObject.transform.position, target.transform.position));
         
         
-        //destroy this if the health is 0
-        if (health == 0)
+        //destroy this if the health is 0 or less
+        if (health <= 0)
         {
             // Health is checked after moving, so a hand hit to zero still pushes once in that
             // frame.
@@ -47,8 +47,7 @@ public class handController : MonoBehaviour
         //if hit by a bullet, get hurt and destroy bullet. 
         if (other.gameObject.tag.Equals("bullet"))
         {
-            // Health counts down by one, so the zero check above is always reached after five
-            // hits.
+            // Health counts down by one, and several hits in one frame can take it below zero.
             health -= 1;
             Destroy(other.gameObject);
         }

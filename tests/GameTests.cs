@@ -243,6 +243,11 @@ public class GameTests
         Shoot(hand, 1);
         Program.Run("2");
         Assert.DoesNotContain(hand, Engine.live);
+        // Six bullets in one frame take health below zero.
+        hand = GameObject.Instantiate(Get("Tower(Clone)").GetComponent<towerController>().hand, new Vector3(5, 5, 0), hand.transform.rotation);
+        Shoot(hand, 6);
+        Program.Run("2");
+        Assert.DoesNotContain(hand, Engine.live);
     }
 
     [Fact]
@@ -262,6 +267,12 @@ public class GameTests
         GameObject.Instantiate(Of<SpawnerController>("Spawner").tower, eyes[1].transform.position, tower.transform.rotation);
         Program.Run("");
         Assert.DoesNotContain(eyes[1], Engine.live);
+        // Six bullets in one frame take health below zero.
+        GameObject far = GameObject.Instantiate(Of<SpawnerController>("Spawner").tower, new Vector3(-5, 5, 0), tower.transform.rotation);
+        GameObject eye = Engine.live.First(o => o.transform.parent == far.transform);
+        Shoot(eye, 6);
+        Program.Run("2");
+        Assert.DoesNotContain(eye, Engine.live);
     }
 
     [Fact]
