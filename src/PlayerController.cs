@@ -5,19 +5,17 @@ using UnityEngine.UI;
 
 public class PlayerController : MonoBehaviour
 {
-    const double V = 0.1;
     public float speed;             //value for moving speed
     public GameObject map;          //part of vector to decernt when player leaves map
     public GameObject gameover;     //gameobject for gameover page
     public Text gameovertext;       //gameover page text content
-    bool status;                    //value to determine if player is dead
+    bool dead;                      //value to determine if player is dead
     public GameObject timeDisp;     //gameobject to hold timer
     UITimer uitimer;                //timer value
     public Text hiScore;            //hi score value
     int hiScoreVal;                 //holds int version of hi score
     public AudioSource firesource;  //audio source for firing bullet
     
-    //second pass
     //Redid movement, firing, and shooting principles to make the game feel more shmuptastic. 
     public float fireSpeed;         //speed in which you fire bullets
     float fireWait = 0f;            //createds a gap in which you can fire bullets
@@ -37,8 +35,8 @@ public class PlayerController : MonoBehaviour
         body = GetComponent<Rigidbody2D>();
         //deactivates the gameOver gameObject
         gameover.SetActive(false);
-        //Sets bool status to false
-        status = false;
+        //Sets bool dead to false
+        dead = false;
         //Gets the timer
         uitimer = timeDisp.GetComponent<UITimer>();
         //gets hi score
@@ -87,14 +85,14 @@ public class PlayerController : MonoBehaviour
         }
         
         //checks refresh commnds on kill
-        if (Input.GetKeyDown("r") && status == true)
+        if (Input.GetKeyDown("r") && dead == true)
         {
-            // The status check means restart and menu keys do nothing during a live run.
+            // The dead check means restart and menu keys do nothing during a live run.
             SceneManager.LoadSceneAsync("GameScene");
         }
 
         //checks main menu commands on kill
-        if (Input.GetKeyDown("m") && status == true)
+        if (Input.GetKeyDown("m") && dead == true)
         {
             SceneManager.LoadSceneAsync("MainMenu");
         }
@@ -118,11 +116,11 @@ public class PlayerController : MonoBehaviour
         float verticalinput = Input.GetAxis("Vertical");
 
         //Changes those little vectors to 2d ones
-        Vector2 vector2 = new Vector2(horizontalinput, verticalinput);
+        Vector2 movement = new Vector2(horizontalinput, verticalinput);
         
         // Velocity is replaced on every physics step, so there is no momentum. Diagonal input
         // reaches about 1.41 times speed.
-        body.velocity = vector2 * speed;
+        body.velocity = movement * speed;
 
         //custom rotation scene
         Vector3 screenPos = Input.mousePosition;
@@ -157,7 +155,7 @@ public class PlayerController : MonoBehaviour
         // for the R and M keys.
         Time.timeScale = 0f;                            //stops time
         gameover.SetActive(true);                       //activates gameover page
-        status = true;                                  //sets the status to true 
+        dead = true;                                    //sets dead to true 
         gameovertext.text = "The Darkness took you!\n\n" +  //Lose message
                             "Time: " + uitimer.timer + " seconds" +  //version of show time/your time.
                             "\n\nPress R to restart" +
