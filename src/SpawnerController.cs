@@ -54,10 +54,10 @@ public class SpawnerController : MonoBehaviour
         //slowing down the rotation to the desired speed
         angle = angle + (RotateSpeed * Time.deltaTime);
         //the circle formula using trig, defining my spherical radius
-        var newvector = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * Radius;
+        var offset = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle)) * Radius;
         //preventing the original cross, and setting the position to 2 values so it doesn't spawn in the z, which is a 3rd dimension
         //with no reason to be, don't want the spawner out of the "play plane"
-        transform.position = centre + newvector;
+        transform.position = centre + offset;
         
         //checks the timer for if it has passed.
         if (Time.time > next)
@@ -80,8 +80,8 @@ public class SpawnerController : MonoBehaviour
         //defines the vector of the spawn location
         Vector3 location = this.gameObject.transform.position;
         //uses the spawner's orientation for the spawn towers. 
-        Quaternion orientRand = this.gameObject.transform.rotation;
+        Quaternion orientation = this.gameObject.transform.rotation;
         //spawn the object uisng the information above. 
-        Instantiate(tower, location, orientRand);
+        Instantiate(tower, location, orientation);
     }
 }

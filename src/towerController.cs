@@ -81,8 +81,8 @@ public class towerController : MonoBehaviour
         //Location is determined from parent
         Vector3 location = this.gameObject.transform.position;
         //orientation is determined from partner
-        Quaternion orientRand = this.gameObject.transform.rotation;
+        Quaternion orientation = this.gameObject.transform.rotation;
         //produces instance of hand, endowing position and orientation
-        Instantiate(hand, location, orientRand);
+        Instantiate(hand, location, orientation);
     }
 }
