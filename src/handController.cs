@@ -25,7 +25,7 @@ public class handController : MonoBehaviour
         Vector2 vec = target.transform.position - this.gameObject.transform.position;
         // Subtracting 90 degrees points the sprite's up axis at the player, which matches the
         // transform.up used for thrust.
-        float angle = Mathf.Atan2(vec.y, vec.x) * 180 / Mathf.PI - 90;
+        float angle = Mathf.Atan2(vec.y, vec.x) * Mathf.Rad2Deg - 90;
         this.gameObject.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         // The force is thrust divided by distance, so 4 at a distance of 2 gives 2. It grows as
         // the hand gets closer, and it is undefined at zero distance.
